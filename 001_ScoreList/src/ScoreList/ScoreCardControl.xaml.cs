@@ -56,6 +56,7 @@ namespace ScoreList
             dt = new DispatcherTimer();
             dt.Interval = new TimeSpan(0, 0, 2, 0, 0);
             dt.Tick += new EventHandler(dt_Tick);
+            dt.Start();
         }
 
         void dt_Tick(object sender, EventArgs e)

@@ -72,18 +72,6 @@ namespace ScoreList.GameServer {
         public GameContentClient() {
         }
         
-        public GameContentClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
-        }
-        
-        public GameContentClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-
-        public GameContentClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-
         public GameContentClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
         }  
