@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
@@ -35,10 +36,7 @@ namespace GameServer
             Server server = new Server(args.Length > 0 ? args[0] : "127.0.0.1", args.Length > 1 ? int.Parse(args[1]) : 8080);
             server.Start();
             Console.WriteLine("GameServer listening on " + server.Url);
-            while (Console.ReadLine() != null)
-            {
-            }
-            server.Stop();
+            Thread.Sleep(Timeout.Infinite);
         }
 
         public void Start()
