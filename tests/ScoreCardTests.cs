@@ -63,6 +63,8 @@ public class ScoreCardTests : IDisposable
     [Fact]
     public void Job11_WithoutFacebookQueryNothingLoads()
     {
+        ScoreCardControl.FB_SESSIONKEY = "K";
+        ScoreCardControl.FB_USERID = 1001;
         ScoreCardControl card = Open(false);
         Thread.Sleep(1000);
         Assert.Empty(Rows(card));

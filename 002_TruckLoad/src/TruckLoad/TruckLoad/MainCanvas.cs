@@ -171,7 +171,7 @@ namespace TruckLoad
                     _physicsController.PhysicsObjects[str2].Visibility = Visibility.Collapsed;
                     _physicsController.PhysicsObjects[str2].GeometryObject.IsSensor = true;
                     shapeDroped.Add(str2);
-                    string strShape = str2.Substring(0, 7);
+                    string strShape = str2.Substring(0, str2.IndexOf('-') - 8);
                     if (objInfo.Life > 0)
                     {
                         int pnt = 0;
@@ -267,7 +267,7 @@ namespace TruckLoad
                     {
                         objInfo.InsertIntoShapeList(str2);
 
-                        string strShape = str2.Substring(0, 7);
+                        string strShape = str2.Substring(0, str2.IndexOf('-') - 8);
                         switch (strShape)
                         {
                             case "Shape_1":
