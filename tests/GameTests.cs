@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows;
@@ -26,10 +24,7 @@ public class GameTests : IDisposable
 
     public GameTests()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
+        int port = ScoreCardTests.FreePort();
         server = new server::GameServer.Server("127.0.0.1", port);
         server.Start();
         Plugin.PageScript = (name, args) => { lock (script) script.Add(name + "(" + string.Join(",", args) + ")"); };
@@ -279,11 +274,6 @@ public class GameTests : IDisposable
 
     static void Poll(Func<MainCanvas, CGameInfo, bool> ok)
     {
-        DateTime end = DateTime.UtcNow.AddSeconds(10);
-        while (!Ui(ok))
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out");
-            Thread.Sleep(50);
-        }
+        ScoreCardTests.Poll(() => Ui(ok));
     }
 }

@@ -34,10 +34,7 @@ public class ScoreCardTests : IDisposable
     // Each test: its own server, seeded Bob 500, Carol 300, Alice 200, Dave 100; no lastScore; the page's script recorded.
     public ScoreCardTests()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
+        port = FreePort();
         server = new server::GameServer.Server("127.0.0.1", port);
         server.Start();
         client = new GameContentClient(new BasicHttpBinding(), new EndpointAddress(server.Url));
@@ -181,7 +178,16 @@ public class ScoreCardTests : IDisposable
             () => string.Join(" | ", Rows(card)));
     }
 
-    static void Poll(Func<bool> ok, Func<string> state = null)
+    internal static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int free = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return free;
+    }
+
+    internal static void Poll(Func<bool> ok, Func<string> state = null)
     {
         DateTime end = DateTime.UtcNow + Timeout;
         while (!ok() && DateTime.UtcNow < end)
