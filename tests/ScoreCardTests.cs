@@ -119,6 +119,21 @@ public class ScoreCardTests : IDisposable
         Expect(card, "1 Bob 500", "2 Alice 350", "3 Carol 300", "4 Dave 100");
     }
 
+    // Server down while the card opens: no list and no own best yet, yet the score is kept and sent once the server is back.
+    [Fact]
+    public void Job13_ScorePublishedBeforeTheCardLoadedIsKeptAndRetried()
+    {
+        server.Stop();
+        ScoreCardControl card = Open(true);
+        Plugin.Run(() => card.PublishNewScore(350, 1));
+        Poll(() => LastScore() == "350");
+        server.Start();
+        DispatcherTimer dt = (DispatcherTimer)typeof(ScoreCardControl).GetField("dt", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(card);
+        Plugin.Run(() => dt.Interval = TimeSpan.FromMilliseconds(200));
+        Poll(() => Best(1001) == 350 && LastScore() == null);
+        Expect(card, "1 Bob 500", "2 Alice 350", "3 Carol 300", "4 Dave 100");
+    }
+
     [Fact]
     public void Job14_ClientCallsWorkAgainstServer()
     {

@@ -150,11 +150,11 @@ namespace ScoreList
 
             try
             {
-                if (score > myHighScore.Score)
+                if (score > (myHighScore.Score ?? 0))
                 {
                     myRecord = RecordType.MyNewHighScore;
                     int i = 0;
-                    foreach (UserScoreDetails uScoreDetails in currentScoreCard)
+                    foreach (UserScoreDetails uScoreDetails in currentScoreCard ?? new List<UserScoreDetails>())
                     {
                         if (score > uScoreDetails.Score)
                         {
@@ -170,7 +170,7 @@ namespace ScoreList
 
                     gs.PublishGameScoreCompleted -= new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(gs_PublishGameScoreCompleted);
                     gs.PublishGameScoreCompleted += new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(gs_PublishGameScoreCompleted);
-                    gs.PublishGameScoreAsync(FB_USERID, score, level);
+                    gs.PublishGameScoreAsync(FB_USERID, score, level, score);
                     myScoreCard.UserScore.Text = score.ToString();
                     myScoreCard.HighScoreAnim.Completed -= new EventHandler(HighScoreAnim_Completed);
                     myScoreCard.HighScoreAnim.Completed += new EventHandler(HighScoreAnim_Completed);
@@ -213,7 +213,7 @@ namespace ScoreList
             {
                 bErrorRecorded = true;
                 IsolatedStorageSettings isoSettings = IsolatedStorageSettings.ApplicationSettings;
-                isoSettings["lastScore"] = myScoreCard.UserScore.Text;
+                isoSettings["lastScore"] = e.UserState.ToString();
             }
         }
 
