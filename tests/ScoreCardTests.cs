@@ -110,13 +110,7 @@ public class ScoreCardTests : IDisposable
         ScoreCardControl card = Open(true);
         Expect(card, "1 Bob", "2 Carol", "3 Alice 200", "4 Dave");
         server.Stop();
-        Plugin.Run(() => card.PublishNewScore(350, 1));
-        Poll(() => LastScore() == "350");
-        server.Start();
-        DispatcherTimer dt = (DispatcherTimer)typeof(ScoreCardControl).GetField("dt", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(card);
-        Plugin.Run(() => dt.Interval = TimeSpan.FromMilliseconds(200));
-        Poll(() => Best(1001) == 350 && LastScore() == null);
-        Expect(card, "1 Bob 500", "2 Alice 350", "3 Carol 300", "4 Dave 100");
+        KeptAndRetriedByTimer(card);
     }
 
     // Server down while the card opens: no list and no own best yet, yet the score is kept and sent once the server is back.
@@ -125,6 +119,12 @@ public class ScoreCardTests : IDisposable
     {
         server.Stop();
         ScoreCardControl card = Open(true);
+        KeptAndRetriedByTimer(card);
+    }
+
+    // With the server stopped: 350 is published, kept as lastScore, and sent by the timer once the server is back.
+    void KeptAndRetriedByTimer(ScoreCardControl card)
+    {
         Plugin.Run(() => card.PublishNewScore(350, 1));
         Poll(() => LastScore() == "350");
         server.Start();
