@@ -98,9 +98,8 @@ namespace ScoreList
         {
             BrowserSession session = new CachedSession(FB_APIKEY, FB_SESSIONKEY, FB_SESSIONSECRET);
             session.UserId = FB_USERID;
-            FacebookSession session1 = (FacebookSession)session;
             
-                Api api = new Api(session1);
+                Api api = new Api(session);
                 api.Friends.GetAppUsersAsync(GetFriends, this);
         }
 
@@ -221,7 +220,6 @@ namespace ScoreList
         {
             if (e == null)
             {
-                List<UserScoreDetails> currentScoreCard = ((ScoreCardControl)state).currentScoreCard;
                 this.Dispatcher.BeginInvoke(new UpdateScore(UpdateScoreCard), users, state);
             }
 

@@ -86,7 +86,7 @@ namespace TruckLoad
             shape_list = new List<string>();
             _physicsController = null;
             IsNewLevel = false;
-            Draglimit_y = 400;
+            Draglimit_y = YMAX;
             Tick_prev = 0;
             //Game Timer
             Time = TIMEMAX;
