@@ -1,4 +1,4 @@
-// Jobs 1-10: the game as the host starts it (Plugin.Open with TruckLoad.App, the game server on loopback), played
+// The game as the host starts it (Plugin.Open with TruckLoad.App, the game server on loopback), played
 // with mouse input at page pixels on the physics replacement. Holders at x 620, y 60 + 70k; truck x 100..400.
 extern alias server;
 using System;
@@ -40,7 +40,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job1_StartShowsFiveShapesScoreZeroThreeChancesTimerAndCard()
+    public void StartShowsFiveShapesScoreZeroThreeChancesTimerAndCard()
     {
         Ui((c, i) =>
         {
@@ -53,7 +53,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job2_DragFollowsInsideAllowedAreaHoverShowsPointsNewShapeFillsHolder()
+    public void DragFollowsInsideAllowedAreaHoverShowsPointsNewShapeFillsHolder()
     {
         ShapesBase s = Ui((c, i) => Waiting(c, 0));
         Plugin.Mouse("move", 640, 80);
@@ -70,7 +70,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job3_LandingScoresOnceMovesNeedleAndRaisesDragLimit()
+    public void LandingScoresOnceMovesNeedleAndRaisesDragLimit()
     {
         ShapesBase a = Drop(0, 200);
         Poll((c, i) => c.txt_points.Text == a.point.ToString());
@@ -82,7 +82,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job4_WaterCostsPointsNotBelowZeroAndAChanceThirdLossEndsGame()
+    public void WaterCostsPointsNotBelowZeroAndAChanceThirdLossEndsGame()
     {
         ShapesBase a = Drop(0, 440);
         Poll((c, i) => i.Life == 2 && Red(c.chance3) && a.Visibility == Visibility.Visible);
@@ -104,7 +104,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job5_TimerCountsDownBonusFor500PointsWithinLevelTime()
+    public void TimerCountsDownBonusFor500PointsWithinLevelTime()
     {
         Drop(0, 200);
         Poll((c, i) => c.timer_progbar.Value <= 58 && c.bonusTicker.Visibility == Visibility.Visible);
@@ -145,7 +145,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job6_FlushAt1000LevelsUpClearsShapesAndResumes()
+    public void FlushAt1000LevelsUpClearsShapesAndResumes()
     {
         ShapesBase a = Drop(0, 200);
         Poll((c, i) => i.Score == a.point);
@@ -164,7 +164,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job7_PauseOpensDialStopsPlayAndClickResumes()
+    public void PauseOpensDialStopsPlayAndClickResumes()
     {
         Drop(0, 200);
         Poll((c, i) => i.Time < 60);
@@ -178,7 +178,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job8_RestartButtonAndPlayDialAfterGameOverStartFreshGame()
+    public void RestartButtonAndPlayDialAfterGameOverStartFreshGame()
     {
         MainCanvas first = Ui((c, i) => c);
         Ui((c, i) => i.Score = 100);
@@ -193,7 +193,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job9_MuteIsKeptAcrossRestartAndUnmute()
+    public void MuteIsKeptAcrossRestartAndUnmute()
     {
         Plugin.Mouse("down", 640, 630);
         Assert.True(Ui((c, i) => c.Mute.Visibility == Visibility.Visible && c.media.IsMuted && (bool)IsolatedStorageSettings.ApplicationSettings["mute"]));
@@ -205,7 +205,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job10_PageCallsResetAndUpdateAndErrorsGoToThePage()
+    public void PageCallsResetAndUpdateAndErrorsGoToThePage()
     {
         MainCanvas first = Ui((c, i) => c);
         Plugin.CallScript("ResetGame");

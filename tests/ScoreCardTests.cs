@@ -1,4 +1,4 @@
-// Jobs 11-14: the score card as the page joins it (Plugin.Open, the game server on loopback) and its service client.
+// The score card as the page joins it (Plugin.Open, the game server on loopback) and its service client.
 extern alias server;
 using System;
 using System.Collections.Generic;
@@ -51,14 +51,14 @@ public class ScoreCardTests : IDisposable
     }
 
     [Fact]
-    public void Job11_CardShowsFriendsRankedWithPictures()
+    public void CardShowsFriendsRankedWithPictures()
     {
         ScoreCardControl card = Open(true);
         Expect(card, "1 Bob 500 " + Pic + "1002.jpg", "2 Carol 300 " + Ittigator, "3 Alice 200 " + Pic + "1001.jpg", "4 Dave 100 " + Pic + "1004.jpg");
     }
 
     [Fact]
-    public void Job11_WithoutFacebookQueryNothingLoads()
+    public void WithoutFacebookQueryNothingLoads()
     {
         ScoreCardControl.FB_SESSIONKEY = "K";
         ScoreCardControl.FB_USERID = 1001;
@@ -68,7 +68,7 @@ public class ScoreCardTests : IDisposable
     }
 
     [Fact]
-    public void Job12_PublishNewBestBeatingAFriendThenOwnBest()
+    public void PublishNewBestBeatingAFriendThenOwnBest()
     {
         ScoreCardControl card = Open(true);
         Expect(card, "1 Bob", "2 Carol", "3 Alice", "4 Dave");
@@ -91,7 +91,7 @@ public class ScoreCardTests : IDisposable
 
     // With the server stopped, anything sent would fail and be kept as lastScore.
     [Fact]
-    public void Job12_NoPublishAtOrBelowBest()
+    public void NoPublishAtOrBelowBest()
     {
         ScoreCardControl card = Open(true);
         Expect(card, "1 Bob", "2 Carol", "3 Alice 200", "4 Dave");
@@ -105,7 +105,7 @@ public class ScoreCardTests : IDisposable
     }
 
     [Fact]
-    public void Job13_FailedPublishIsKeptAndRetriedByTimer()
+    public void FailedPublishIsKeptAndRetriedByTimer()
     {
         ScoreCardControl card = Open(true);
         Expect(card, "1 Bob", "2 Carol", "3 Alice 200", "4 Dave");
@@ -115,7 +115,7 @@ public class ScoreCardTests : IDisposable
 
     // Server down while the card opens: no list and no own best yet, yet the score is kept and sent once the server is back.
     [Fact]
-    public void Job13_ScorePublishedBeforeTheCardLoadedIsKeptAndRetried()
+    public void ScorePublishedBeforeTheCardLoadedIsKeptAndRetried()
     {
         server.Stop();
         ScoreCardControl card = Open(true);
@@ -135,7 +135,7 @@ public class ScoreCardTests : IDisposable
     }
 
     [Fact]
-    public void Job14_ClientCallsWorkAgainstServer()
+    public void ClientCallsWorkAgainstServer()
     {
         GameContentClient c = new GameContentClient(new BasicHttpBinding(), new EndpointAddress(server.Url));
         Call<AsyncCompletedEventArgs>(h => c.OpenCompleted += h, () => c.OpenAsync());
